@@ -59,7 +59,7 @@ namespace Fat32Formatter
         /// </summary>
         public async Task<VersionInfo?> GetLatestVersionInfoAsync()
         {
-            foreach (var candidateUrl in global::Elevation.SiteUrls.BuildCandidates(UpdateInfoUrl))
+            foreach (var candidateUrl in global::Elevation.SiteUrls.GetCandidates(UpdateInfoUrl))
             {
                 try
                 {
