@@ -66,7 +66,7 @@ namespace Fat32Formatter
         public FastCopyMoveWindow()
         {
             InitializeComponent();
-            WindowHelper.A(this, 0d);
+            WindowHelper.KeepWithinScreen(this, 0d);
         }
 
         protected override void OnSourceInitialized(EventArgs e)

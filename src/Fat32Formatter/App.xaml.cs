@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace Fat32Formatter
+{
+    public partial class App : Application
+    {
+    }
+}
