@@ -9,9 +9,6 @@ namespace Fat32Formatter
     {
         private const string StorageScope = @"root\Microsoft\Windows\Storage";
 
-        // MSFT_Disk.BusType values: USB, SD, MMC.
-        private static readonly HashSet<ushort> RemovableBusTypes = new() { 7, 12, 13 };
-
         public static List<DiskCandidate> GetDisks()
         {
             var disks = new List<DiskCandidate>();
@@ -25,7 +22,8 @@ namespace Fat32Formatter
                     FriendlyName = disk["FriendlyName"] as string,
                     Size = Convert.ToUInt64(disk["Size"]),
                     LargestFreeExtent = Convert.ToUInt64(disk["LargestFreeExtent"]),
-                    IsRemovable = RemovableBusTypes.Contains(Convert.ToUInt16(disk["BusType"])),
+                    // MSFT_Disk.BusType: USB (7), SD (12), MMC (13).
+                    IsRemovable = Convert.ToUInt16(disk["BusType"]) is 7 or 12 or 13,
                     HasDriveLetter = GetMountedLettersForDisk(number).Count > 0
                 });
             }
