@@ -145,10 +145,8 @@ namespace Fat32Formatter
             try
             {
                 Log("Поиск дисков с логического сектора 512 Е (без только-USB-типов; внешние и встроенные).");
-                // Only disks with IsRemovable set are listed, so BusHint always shows the
-                // removable text for these rows.
+                // Removable, built-in and external disks are all listed; BusHint tells them apart.
                 var list = await Task.Run(() => StorageDiskEnumerator.GetDisks()
-                    .Where(d => d.IsRemovable)
                     .ToList()
                     .Select(d => new DiskRow(d))
                     .ToList());
