@@ -117,9 +117,10 @@ namespace Fat32Formatter
         {
             try
             {
-                var exePath = Assembly.GetExecutingAssembly().Location;
-                var current = FileVersionInfo.GetVersionInfo(exePath).ProductVersion;
-                var vCurrent = new Version(current);
+                // Read from the assembly itself, as Location is empty in a single-file publish;
+                // a "+metadata" suffix is dropped, as Version cannot parse it.
+                var current = Assembly.GetExecutingAssembly().GetCustomAttribute<AssemblyInformationalVersionAttribute>()?.InformationalVersion ?? string.Empty;
+                var vCurrent = new Version(current.Split('+')[0]);
                 var vNew = new Version(latestVersion);
 
                 return vNew > vCurrent;
