@@ -843,17 +843,27 @@ namespace Fat32Formatter
                 long copied = 0;
                 long nextMark = reportStep;
                 int bytes;
-                while ((bytes = await input.ReadAsync(buffer.AsMemory(0, copyBufferSize), token)) > 0)
+                try
                 {
-                    await output.WriteAsync(buffer.AsMemory(0, bytes), token);
-                    copied += bytes;
-                    if (copied >= nextMark)
+                    while ((bytes = await input.ReadAsync(buffer.AsMemory(0, copyBufferSize), token)) > 0)
                     {
-                        AppendLog($"{StringTable.Text252()}{Path.GetFileName(source)}{StringTable.Text116()}{copied / (1024 * 1024)}{StringTable.Text253()}");
-                        // The next threshold advances by one step, not to the current size. With
-                        // an 8 MB buffer, at most one line is logged per read.
-                        nextMark += reportStep;
+                        await output.WriteAsync(buffer.AsMemory(0, bytes), token);
+                        copied += bytes;
+                        if (copied >= nextMark)
+                        {
+                            AppendLog($"{StringTable.Text252()}{Path.GetFileName(source)}{StringTable.Text116()}{copied / (1024 * 1024)}{StringTable.Text253()}");
+                            // The next threshold advances by one step, not to the current size. With
+                            // an 8 MB buffer, at most one line is logged per read.
+                            nextMark += reportStep;
+                        }
                     }
+                }
+                catch
+                {
+                    // A stopped or failed copy leaves no truncated file that looks complete.
+                    await output.DisposeAsync();
+                    File.Delete(destination);
+                    throw;
                 }
             }
             finally
