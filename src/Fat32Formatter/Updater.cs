@@ -117,10 +117,9 @@ namespace Fat32Formatter
         {
             try
             {
-                // Read from the assembly itself, as Location is empty in a single-file publish;
-                // a "+metadata" suffix is dropped, as Version cannot parse it.
-                var current = Assembly.GetExecutingAssembly().GetCustomAttribute<AssemblyInformationalVersionAttribute>()?.InformationalVersion ?? string.Empty;
-                var vCurrent = new Version(current.Split('+')[0]);
+                // The assembly's own version: Location is empty in a single-file publish, and
+                // ProductVersion may carry a "+metadata" suffix that Version cannot parse.
+                var vCurrent = new Version(GetCurrentVersion());
                 var vNew = new Version(latestVersion);
 
                 return vNew > vCurrent;
