@@ -975,7 +975,17 @@ namespace Fat32Formatter
 
             using var output = new FileStream(destination, overwrite ? FileMode.Create : FileMode.CreateNew, FileAccess.Write, FileShare.None, 1024 * 1024, FileOptions.WriteThrough);
 
-            input.CopyTo(output, 1024 * 1024);
+            try
+            {
+                input.CopyTo(output, 1024 * 1024);
+            }
+            catch
+            {
+                // A failed copy leaves no truncated file that looks complete.
+                output.Dispose();
+                File.Delete(destination);
+                throw;
+            }
 
         }
 
