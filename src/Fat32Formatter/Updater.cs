@@ -117,8 +117,8 @@ namespace Fat32Formatter
         {
             try
             {
-                // The assembly's own version: Location is empty in a single-file publish, and
-                // ProductVersion may carry a "+metadata" suffix that Version cannot parse.
+                // A versão do próprio assembly: Location fica vazio na publicação em arquivo único,
+                // e ProductVersion pode trazer um sufixo "+metadata" que Version não aceita.
                 var vCurrent = new Version(GetCurrentVersion());
                 var vNew = new Version(latestVersion);
 
