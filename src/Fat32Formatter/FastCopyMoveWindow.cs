@@ -338,7 +338,7 @@ namespace Fat32Formatter
 
 
 
-            var flatten = flattenRadio.IsChecked == true;
+            var isMove = flattenRadio.IsChecked == true;
 
             var overwrite = overwriteCheck.IsChecked == true;
 
@@ -396,7 +396,7 @@ namespace Fat32Formatter
 
                     completedCount = 0;
 
-                    await CopyFilesAsync(selectedFiles, destination, flatten, overwrite, threads, cancellationSource.Token);
+                    await CopyFilesAsync(selectedFiles, destination, isMove, overwrite, threads, cancellationSource.Token);
 
                 }
 
@@ -422,7 +422,7 @@ namespace Fat32Formatter
 
                     {
 
-                        await RunFastCopyAsync(directory, destination, flatten, threads, cancellationSource.Token);
+                        await RunFastCopyAsync(directory, destination, isMove, threads, cancellationSource.Token);
 
                     }
 
@@ -438,7 +438,7 @@ namespace Fat32Formatter
 
                         completedCount = 0;
 
-                        await CopyDirectoryAsync(directory, destination, flatten, overwrite, threads, cancellationSource.Token);
+                        await CopyDirectoryAsync(directory, destination, isMove, overwrite, threads, cancellationSource.Token);
 
                     }
 
@@ -566,7 +566,7 @@ namespace Fat32Formatter
 
 
 
-        private async Task CopyFilesAsync(IEnumerable<string> sources, string destination, bool flatten, bool overwrite, int maxDegree, CancellationToken token)
+        private async Task CopyFilesAsync(IEnumerable<string> sources, string destination, bool isMove, bool overwrite, int maxDegree, CancellationToken token)
 
         {
             Directory.CreateDirectory(destination);
@@ -574,7 +574,7 @@ namespace Fat32Formatter
             // A direct move is used only when every source shares the destination's path root,
             // compared case-insensitively. A single file on another drive sends the whole batch
             // down the copy-then-delete path.
-            var useMove = flatten && sources.All(f => string.Equals(Path.GetPathRoot(f), Path.GetPathRoot(destination), StringComparison.OrdinalIgnoreCase));
+            var useMove = isMove && sources.All(f => string.Equals(Path.GetPathRoot(f), Path.GetPathRoot(destination), StringComparison.OrdinalIgnoreCase));
 
 
 
@@ -633,7 +633,7 @@ namespace Fat32Formatter
 
                     var file = Path.Combine(destination, Path.GetFileName(source));
 
-                    if (flatten)
+                    if (isMove)
 
                     {
 
@@ -677,7 +677,7 @@ namespace Fat32Formatter
 
 
 
-        private async Task CopyDirectoryAsync(string sourceDirectory, string destinationDirectory, bool flatten, bool overwrite, int maxDegree, CancellationToken token)
+        private async Task CopyDirectoryAsync(string sourceDirectory, string destinationDirectory, bool isMove, bool overwrite, int maxDegree, CancellationToken token)
 
         {
 
@@ -715,7 +715,7 @@ namespace Fat32Formatter
 
 
 
-                    if (flatten)
+                    if (isMove)
 
                     {
 
@@ -757,7 +757,7 @@ namespace Fat32Formatter
 
             // After a move, only source folders left empty are removed. Folders still holding a
             // file that failed to move stay in place.
-            if (flatten)
+            if (isMove)
 
             {
 
@@ -991,21 +991,21 @@ namespace Fat32Formatter
 
 
 
-        private async Task CopyFilesAsync(IEnumerable<string> sources, string destination, bool flatten, bool overwrite)
+        private async Task CopyFilesAsync(IEnumerable<string> sources, string destination, bool isMove, bool overwrite)
 
         {
 
-            await CopyFilesAsync(sources, destination, flatten, overwrite, GetThreadCount(), CancellationToken.None);
+            await CopyFilesAsync(sources, destination, isMove, overwrite, GetThreadCount(), CancellationToken.None);
 
         }
 
 
 
-        private async Task CopyDirectoryAsync(string sourceDirectory, string destinationDirectory, bool flatten, bool overwrite)
+        private async Task CopyDirectoryAsync(string sourceDirectory, string destinationDirectory, bool isMove, bool overwrite)
 
         {
 
-            await CopyDirectoryAsync(sourceDirectory, destinationDirectory, flatten, overwrite, GetThreadCount(), CancellationToken.None);
+            await CopyDirectoryAsync(sourceDirectory, destinationDirectory, isMove, overwrite, GetThreadCount(), CancellationToken.None);
 
         }
 
