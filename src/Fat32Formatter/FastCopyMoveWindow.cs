@@ -35,8 +35,8 @@ using WpfMessageBoxButton = System.Windows.MessageBoxButton;
 using WpfMessageBoxImage = System.Windows.MessageBoxImage;
 using WpfMessageBoxResult = System.Windows.MessageBoxResult;
 using WpfMessageBox = System.Windows.MessageBox;
-using WpfColorDialog = System.Windows.Forms.ColorDialog;
-using WpfDialogResult = System.Windows.Forms.DialogResult;
+using WinFormsColorDialog = System.Windows.Forms.ColorDialog;
+using WinFormsDialogResult = System.Windows.Forms.DialogResult;
 
 namespace Fat32Formatter
 {
