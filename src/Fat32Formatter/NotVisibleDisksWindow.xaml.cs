@@ -147,7 +147,6 @@ namespace Fat32Formatter
                 Log("Поиск дисков с логического сектора 512 Е (без только-USB-типов; внешние и встроенные).");
                 // Removable, built-in and external disks are all listed; BusHint tells them apart.
                 var list = await Task.Run(() => StorageDiskEnumerator.GetDisks()
-                    .ToList()
                     .Select(d => new DiskRow(d))
                     .ToList());
                 DisksGrid.ItemsSource = list;
